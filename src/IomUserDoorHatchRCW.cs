@@ -70,6 +70,7 @@ namespace IomUserDoorHatchRCW
 		[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
 		void IsControlAllowedChanged([System.Runtime.InteropServices.In()] bool val);
 	}
+	[System.Runtime.InteropServices.ComEventInterface(typeof(IUserDoorHatchEvents), typeof(IUserDoorHatchEvents_EventProvider))]
 	interface IUserDoorHatchEvents_Event
 	{
 		void add_StateChanged(IUserDoorHatchEvents_StateChangedEventHandler handler);
