@@ -83,7 +83,6 @@ namespace IomUserDoorHatchRCW.Tests
 			hatch.StartOpen();
 			events.remove_StateChanged(states.Add);
 			hatch.WaitForOpened();
-			hatch.WaitForOpened();
 			events.remove_StateChanged(states.Add);
 			hatch.StartClose();
 			Xunit.Assert.Equal(new[] { enHatchState.enHatchState_Opening, enHatchState.enHatchState_Opening, enHatchState.enHatchState_Open }, states.ToArray());
