@@ -46,13 +46,15 @@ static int Same(const GUID *a, const GUID *b) { return memcmp(a, b, sizeof(GUID)
 static HRESULT CallQueryInterface(Unknown *p, const GUID *iid, void **out) { return ((HRESULT (*)(Unknown *, const GUID *, void **))p->vtbl[0])(p, iid, out); }
 static uint32_t CallRelease(Unknown *p) { return ((uint32_t (*)(Unknown *))p->vtbl[2])(p); }
 
+static uint32_t AddRef(Hatch *h) { return __atomic_add_fetch(&h->refs, 1, __ATOMIC_SEQ_CST); }
+
 static HRESULT Query(Hatch *h, const GUID *iid, void **out)
 {
 	if(Same(iid, &IID_IUnknown) || Same(iid, &IID_IUserDoorHatch)) *out = &h->hatch;
 	else if(Same(iid, &IID_IConnectionPointContainer)) *out = &h->container;
 	else if(Same(iid, &IID_IConnectionPoint)) *out = &h->point;
 	else { *out = NULL; return E_NOINTERFACE; }
-	__atomic_add_fetch(&h->refs, 1, __ATOMIC_SEQ_CST);
+	AddRef(h);
 	return S_OK;
 }
 
@@ -69,7 +71,7 @@ static uint32_t Release(Hatch *h)
 
 #define IUNKNOWN(field) \
 	static HRESULT field##QueryInterface(void *p, const GUID *iid, void **out) { return Query(FROM(p, field), iid, out); } \
-	static uint32_t field##AddRef(void *p) { return __atomic_add_fetch(&FROM(p, field)->refs, 1, __ATOMIC_SEQ_CST); } \
+	static uint32_t field##AddRef(void *p) { return AddRef(FROM(p, field)); } \
 	static uint32_t field##Release(void *p) { return Release(FROM(p, field)); }
 IUNKNOWN(hatch)
 IUNKNOWN(container)
