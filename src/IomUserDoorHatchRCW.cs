@@ -113,7 +113,7 @@ namespace IomUserDoorHatchRCW
 		private System.Runtime.InteropServices.ComTypes.IConnectionPoint m_ConnectionPoint;
 		private void Init()
 		{
-			System.Guid guid = new System.Guid(new byte[]{0x83, 0x90, 0xD4, 0x6D, 0xBA, 0x96, 0x90, 0x4A, 0x94, 0xDC, 0x4, 0x49, 0x21, 0x4C, 0x20, 0x23});
+			System.Guid guid = typeof(IUserDoorHatchEvents).GUID;
 			System.Runtime.InteropServices.ComTypes.IConnectionPoint cp;
 			((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)m_wkConnectionPointContainer.Target).FindConnectionPoint(
 				ref guid, 
