@@ -114,11 +114,7 @@ namespace IomUserDoorHatchRCW
 		private void Init()
 		{
 			System.Guid guid = typeof(IUserDoorHatchEvents).GUID;
-			System.Runtime.InteropServices.ComTypes.IConnectionPoint cp;
-			((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)m_wkConnectionPointContainer.Target).FindConnectionPoint(
-				ref guid, 
-				out cp);
-			m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)cp;
+			((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)m_wkConnectionPointContainer.Target).FindConnectionPoint(ref guid, out m_ConnectionPoint);
 			m_aEventSinkHelpers = new System.Collections.ArrayList();
 		}
 		public void add_StateChanged(IUserDoorHatchEvents_StateChangedEventHandler handler)
