@@ -128,11 +128,9 @@ namespace IomUserDoorHatchRCW
 				// same handler is added twice. Each remove call then detaches only the first
 				// matching sink.
 				IUserDoorHatchEvents_SinkHelper helper = new IUserDoorHatchEvents_SinkHelper();
-				System.Int32 dwCookie = 0;
 				// The sink is advised before its delegate is set. A callback arriving in that gap
 				// finds a null delegate, and the helper's null check drops it.
-				m_ConnectionPoint.Advise(helper, out dwCookie);
-				helper.m_dwCookie = dwCookie;
+				m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
 				helper.m_StateChangedDelegate = handler;
 				m_aEventSinkHelpers.Add(helper);
 			}
@@ -172,9 +170,7 @@ namespace IomUserDoorHatchRCW
 			{
 				if(m_ConnectionPoint == null){Init();}
 				IUserDoorHatchEvents_SinkHelper helper = new IUserDoorHatchEvents_SinkHelper();
-				System.Int32 dwCookie = 0;
-				m_ConnectionPoint.Advise(helper, out dwCookie);
-				helper.m_dwCookie = dwCookie;
+				m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
 				helper.m_IsControlAllowedChangedDelegate = handler;
 				m_aEventSinkHelpers.Add(helper);
 			}
