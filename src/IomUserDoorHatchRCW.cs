@@ -93,11 +93,11 @@ namespace IomUserDoorHatchRCW
 		{
 			// A helper carries only one of the two delegates, so calls for the other event reach
 			// it and are ignored.
-			if(m_StateChangedDelegate!=null){m_StateChangedDelegate(val);return;}
+			if(m_StateChangedDelegate!=null){m_StateChangedDelegate(val);}
 		}
 		public void IsControlAllowedChanged([System.Runtime.InteropServices.In()] bool val)
 		{
-			if(m_IsControlAllowedChangedDelegate!=null){m_IsControlAllowedChangedDelegate(val);return;}
+			if(m_IsControlAllowedChangedDelegate!=null){m_IsControlAllowedChangedDelegate(val);}
 		}
 		internal IUserDoorHatchEvents_SinkHelper()
 		{
